@@ -21,8 +21,8 @@ namespace ComBridge
     {
         /// <summary>
         /// Null until Set_Appserver runs, so any call made before it fails, and that failure is
-        /// reported through the generic catch as a COMException. It is replaced, without being
-        /// closed, each time InicializaServer reconnects.
+        /// reported through the generic catch as a COMException. It is replaced, and the old
+        /// channel aborted, each time InicializaServer reconnects.
         /// </summary>
         ServiceReference.IAppServerService com;
         /// <summary>
@@ -49,8 +49,9 @@ namespace ComBridge
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         /// <summary>
-        /// On a communication or timeout failure, logs in again and retries only once. An error in
-        /// the retry is not caught here and reaches the COM caller without being converted.
+        /// On a communication failure, logs in again and retries only once. An error in the retry is
+        /// not caught here and reaches the COM caller without being converted. A timeout is not
+        /// retried, because the server may already have applied the delta.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName,
              object Delta, int MaxErrors,
@@ -81,14 +82,9 @@ namespace ComBridge
                     return DBNull.Value;
                 return res1;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException e)
             {
-                InicializaServer();
-                object res1;
-                res1 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (res1 == null)
-                    return DBNull.Value;
-                return res1;
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (System.Exception e)
             {
@@ -316,13 +312,14 @@ namespace ComBridge
         }
         /// <summary>
         /// Rebuilds the channel from the stored connection values and replays the stored login. A
-        /// result of 1 from the login is treated as failure and its error text is raised. If
+        /// result of 1 from the login, or the output 0 that a communication failure or timeout
+        /// leaves, is treated as failure and its error text is raised. If
         /// Set_Appserver or ProgramLogin were never called, the stored values are null.
         /// </summary>
         void InicializaServer()
         {
             Set_Appserver(g_valueA, g_valueB);
-            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
+            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1 || g_data_out is int)
                 throw new COMException(g_Txterror);
         }
         
@@ -331,8 +328,9 @@ namespace ComBridge
 
             g_valueA = valueA;
             g_valueB = valueB;
-            // Every call builds a new channel. Any earlier channel is dropped without being
-            // closed.
+            // Every call builds a new channel. Any earlier channel is aborted first.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<ServiceReference.IAppServerService>(valueA, valueB).Channel;
         }
         
@@ -593,8 +591,8 @@ namespace ComBridge
         }
 
         /// <summary>
-        /// The same input is cast again and resent after InicializaServer. The SQL may therefore
-        /// run twice if the first attempt reached the server before the connection failed.
+        /// The same input is cast again and resent after InicializaServer on a communication
+        /// failure. A timeout is not retried, because the server may already have run the SQL.
         /// </summary>
         public Int32 EjecutarSQL(object pDataIN, out object pDataOUT, out String pStError)
         {
@@ -619,14 +617,9 @@ namespace ComBridge
                 pDataOUT = out1;
                 return res;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException e)
             {
-                InicializaServer();
-                object[] in1 = (object[])pDataIN;
-                object[] out1;
-                Int32 res = com.EjecutarSQL(in1, out out1, out pStError);
-                pDataOUT = out1;
-                return res;
+                throw new COMException(e.GetType().FullName + "  " + Message);
             }
             catch (System.Exception e)
             {
@@ -640,7 +633,7 @@ namespace ComBridge
 
         /// <summary>
         /// A faulted channel must be aborted, because calling Close on it throws. Only the current
-        /// channel is closed; channels replaced by reconnects are not touched here.
+        /// channel is closed; channels replaced by reconnects were aborted by Set_Appserver.
         /// </summary>
         public void Dispose()
         {

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using Xunit;
 using static ComBridge.Tests.Server;
 
@@ -43,6 +44,10 @@ namespace ComBridge.Tests
             Assert.Equal(DBNull.Value, bridge.AS_ApplyUpdates("Cargos", Packet("1;Jefe\n2;Auxiliar"), 0, out errors, ref owner));
             Assert.Equal(0, errors);
             Assert.Equal(2, bridge.AS_GetParams("Cargos", ref owner));
+            // Under Mono the first call on a lost session times out; a timed-out delta is not resent.
+            server.Restart();
+            Assert.Throws<COMException>(() => bridge.AS_ApplyUpdates("Cargos", Packet("3;Gerente"), 0, out errors, ref owner));
+            Assert.Equal(2, server.Login().AS_GetParams("Cargos", ref owner));
         }
 
         [Fact]
@@ -146,6 +151,8 @@ namespace ComBridge.Tests
             Assert.Equal(new object[] { "SELECT 1" }, dataOut);
             Assert.Equal(1, bridge.EjecutarSQL(new object[] { "" }, out dataOut, out error));
             Assert.Equal("Sentencia vacia", error);
+            server.Restart();
+            Assert.Throws<COMException>(() => bridge.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
         }
     }
 }

@@ -20,10 +20,6 @@ namespace ComBridge.Tests
                 server.Restart();
                 object param = DBNull.Value;
                 Assert.Equal("1;Ventas", Text(bridge.AS_GetRecords("Areas", -1, out recsOut, 0, null, ref param, ref owner)));
-                server.Restart();
-                object dataOut;
-                string error;
-                Assert.Equal(0, bridge.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
             }
         }
 
