@@ -313,8 +313,8 @@ namespace ComBridge
         /// <summary>
         /// Rebuilds the channel from the stored connection values and replays the stored login. A
         /// result of 1 from the login, or the output 0 that a communication failure or timeout
-        /// leaves, is treated as failure and its error text is raised. If
-        /// Set_Appserver or ProgramLogin were never called, the stored values are null.
+        /// leaves, is treated as failure and its error text is raised. If Set_Appserver or
+        /// ProgramLogin were never called, the stored values are null.
         /// </summary>
         void InicializaServer()
         {
