@@ -76,11 +76,10 @@ namespace ComBridge
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                object res1;
-                res1 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (res1 == null)
+                res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (res == null)
                     return DBNull.Value;
-                return res1;
+                return res;
             }
             catch (System.TimeoutException e)
             {
@@ -116,7 +115,7 @@ namespace ComBridge
             object [] myParams;
             // Example: a scalar 5 is sent as { 5 }, and an existing object[] is passed through
             // unchanged.
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
                 myParams = (object[])Params;
             else
             {
@@ -407,9 +406,7 @@ namespace ComBridge
             }
             catch (System.ServiceModel.FaultException e)
             {
-                string res1 = e.Message;
-                COMException ex1 = new COMException(res1);
-                throw (ex1);
+                throw new COMException(e.Message);
             }
             catch (System.ServiceModel.CommunicationException e)
             {
@@ -436,15 +433,11 @@ namespace ComBridge
 
             try
             {
-                DateTime res;
-                res = com.BuscarFechaServidor();
-                return res;
+                return com.BuscarFechaServidor();
             }
             catch (System.ServiceModel.FaultException e)
             {
-                string res1 = e.Message;
-                COMException ex1 = new COMException(res1);
-                throw (ex1);
+                throw new COMException(e.Message);
 
             }
             catch (System.ServiceModel.CommunicationException e)
@@ -471,9 +464,7 @@ namespace ComBridge
             }
             catch (System.ServiceModel.FaultException e)
             {
-                string res = e.Message;
-                COMException ex = new COMException(res);
-                throw (ex);
+                throw new COMException(e.Message);
 
             }
             catch (System.ServiceModel.CommunicationException e)
@@ -506,9 +497,7 @@ namespace ComBridge
             }
             catch (System.ServiceModel.FaultException e)
             {
-                string res = e.Message;
-                COMException ex = new COMException(res);
-                throw (ex);
+                throw new COMException(e.Message);
             }
             catch (System.ServiceModel.CommunicationException e)
             {
@@ -530,16 +519,12 @@ namespace ComBridge
             try
             {
                 object[] in1 = (object[])pDataIN;
-                int res;
-                res = com.GenerarRMT(in1);
+                return com.GenerarRMT(in1);
 
-                return res;
             }
             catch (System.ServiceModel.FaultException e)
             {
-                string res = e.Message;
-                COMException ex = new COMException(res);
-                throw (ex);
+                throw new COMException(e.Message);
 
             }
             catch (System.ServiceModel.CommunicationException e)
@@ -569,9 +554,7 @@ namespace ComBridge
             }
             catch (System.ServiceModel.FaultException e)
             {
-                string res = e.Message;
-                COMException ex = new COMException(res);
-                throw (ex);
+                throw new COMException(e.Message);
 
             }
             catch (System.ServiceModel.CommunicationException e)
