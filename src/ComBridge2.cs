@@ -36,8 +36,8 @@ namespace ComBridge
         /// The two Set_Appserver arguments are kept so that a reconnect can rebuild an identical
         /// channel.
         /// </summary>
-        string g_valueA;
-        string g_valueB;
+        string g_server;
+        string g_serviceName;
 
 
 
@@ -317,7 +317,7 @@ namespace ComBridge
         /// </summary>
         void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_serviceName);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1 || g_data_out is int)
                 throw new COMException(g_Txterror);
         }
@@ -325,8 +325,8 @@ namespace ComBridge
         public void Set_Appserver(string valueA, string valueB)
         {
 
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_server = valueA;
+            g_serviceName = valueB;
             // Every call builds a new channel. Any earlier channel is aborted first.
             if (com != null)
                 ((IClientChannel)com).Abort();
